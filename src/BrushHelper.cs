@@ -52,9 +52,22 @@ namespace WritingBrush.Yu
             this.brushSet = brushSet;
         }
 
+        //给画笔图片着色 缩放到指定大小 每个像素取颜色的RGB并保留自身的透明度
         public Image TintImage(Image image, Color color, int width, int height)
         {
-            return image;
+            Bitmap bitmap = new Bitmap(width, height);
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                g.DrawImage(image, 0, 0, width, height);
+            }
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    bitmap.SetPixel(x, y, Color.FromArgb(bitmap.GetPixel(x, y).A, color.R, color.G, color.B));
+                }
+            }
+            return bitmap;
         }
 
         public void BrushInit()
