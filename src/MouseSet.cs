@@ -5,8 +5,8 @@ namespace WritingBrush.Yu
     /// </summary>
     public class MouseSet
     {
-        private int getMousePosX;
-        private int getMousePosY;
+        private int mousePosX;
+        private int mousePosY;
         private double mouseDownToCurrentTime;
         /// <summary>
         /// Zero means size from speed; positive values fix size as a fraction of pen size.
@@ -18,19 +18,19 @@ namespace WritingBrush.Yu
         private double size;
         public void SetMousePosX(int pos)
         {
-            this.getMousePosX = pos;
+            this.mousePosX = pos;
         }
         public int GetMousePosX()
         {
-            return this.getMousePosX;
+            return this.mousePosX;
         }
         public void SetMousePosY(int pos)
         {
-            this.getMousePosY = pos;
+            this.mousePosY = pos;
         }
         public int GetMousePosY()
         {
-            return this.getMousePosY;
+            return this.mousePosY;
         }
         public void SetMouseDownToCurrentTime(double time)
         {
