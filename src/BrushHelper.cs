@@ -141,8 +141,8 @@ namespace WritingBrush.Yu
                 // Integer division truncates X and Y, e.g. (10+11+11+11)/4 = 10.
                 average.SetMousePosX(average.GetMousePosX() / count);
                 average.SetMousePosY(average.GetMousePosY() / count);
-                average.SetMouseDownToCurrentTime(average.MouseDownToCurrentTime() / (double)count);
-                average.SetWeight(average.GetWeight() / (double)count);
+                average.SetMouseDownToCurrentTime(average.MouseDownToCurrentTime() / count);
+                average.SetWeight(average.GetWeight() / count);
                 result = average;
             }
             return result;
@@ -155,9 +155,9 @@ namespace WritingBrush.Yu
             int squared = (to.GetMousePosX() - from.GetMousePosX()) * (to.GetMousePosX() - from.GetMousePosX()) + (to.GetMousePosY() - from.GetMousePosY()) * (to.GetMousePosY() - from.GetMousePosY());
             if (squared != 0)
             {
-                return Math.Sqrt((double)squared);
+                return Math.Sqrt(squared);
             }
-            return (double)squared;
+            return squared;
         }
 
         public void TrajectoryList(MouseSet point)
@@ -191,12 +191,12 @@ namespace WritingBrush.Yu
                 //两点的百分比进度 ×（笔头大小-笔尾大小） + 笔尾大小
                 //最小0  最大（笔头大小-笔尾大小） 结果范围为 笔尾大小(纤细) 到 笔头大小（最大值）
                 //用最大笔头大小和当前大小/2进行实际计算 笔头大小为纤细则整个笔捺区域为纤细 因为方法核心就是根据笔头大小得到当前增益笔画大小
-                double size = Math.Max((double)this.brushSet.DrawSpeed(), this.ScaleSize(speed, this.brushSet.PenSize(),
+                double size = Math.Max(this.brushSet.DrawSpeed(), this.ScaleSize(speed, this.brushSet.PenSize(),
                     -1 * this.brushSet.PenSize() - this.brushSet.DrawSpeed(), this.speedInertia));
                 //编写的记事本中,当撇捺结束时,动态调节,进行结束笔画的缩小
                 if (point.GetWeight() > 0.0)
                 {
-                    size = Math.Max((double)this.brushSet.DrawSpeed(), (double)this.brushSet.PenSize() * point.GetWeight());
+                    size = Math.Max(this.brushSet.DrawSpeed(), this.brushSet.PenSize() * point.GetWeight());
                 }
 
                 point.SetSize(size);
@@ -227,7 +227,7 @@ namespace WritingBrush.Yu
             while (progress < 1.0)
             {
                 //num2参数过大不稳定，取了一个线段长度与缺陷数据的最小时的一个差值大小计算当前绘制区域大小
-                double currentSize = Math.Min(this.lastSize + sizeDelta * progress, (double)this.brushSet.PenSize());
+                double currentSize = Math.Min(this.lastSize + sizeDelta * progress, this.brushSet.PenSize());
                 //通过百分比两个点决定插值的横纵坐标进行插页操作
                 MouseSet point = this.Interpolate(from, to, progress);
                 //填充笔画细节部分 增加随机程度百分比自动生成真实性
@@ -236,9 +236,9 @@ namespace WritingBrush.Yu
                     //视觉错误原因，笔迹区域增加笔画或者减少笔画
                     int offset = ((this.random.Next(1000000) * 1E-06 > 0.5) ? 1 : -1) * Convert.ToInt32(this.random.Next(1000000) * 1E-06 * 1.2);
                     //计算时应该在整体当前幅度大小加上右上角随机坐标，确定随机性误差偏移
-                    double x = point.GetMousePosX() - currentSize / 2.0 + (double)offset;
+                    double x = point.GetMousePosX() - currentSize / 2.0 + offset;
                     //计算时应该在整体当前幅度大小加上右上角随机坐标，确定随机性误差偏移
-                    double y = point.GetMousePosY() - currentSize / 2.0 + (double)offset;
+                    double y = point.GetMousePosY() - currentSize / 2.0 + offset;
                     //绘制间隔性图形
                     this.graphics.DrawImage(this.brushSet.Brush(), (float)x, (float)y, (float)currentSize, (float)currentSize);
                 }
@@ -252,9 +252,9 @@ namespace WritingBrush.Yu
         {
             MouseSet point = new MouseSet();
             //插页横坐标两点缺失的距离百分比计算
-            double x = (double)from.GetMousePosX() + (double)(to.GetMousePosX() - from.GetMousePosX()) * ratio;
+            double x = from.GetMousePosX() + (to.GetMousePosX() - from.GetMousePosX()) * ratio;
             //插页纵坐标两点缺失的距离百分比计算
-            double y = (double)from.GetMousePosY() + (double)(to.GetMousePosY() - from.GetMousePosY()) * ratio;
+            double y = from.GetMousePosY() + (to.GetMousePosY() - from.GetMousePosY()) * ratio;
             point.SetMousePosX((int)x);
             point.SetMousePosY((int)y);
             return point;
@@ -264,7 +264,7 @@ namespace WritingBrush.Yu
         private double ScaleSize(double speed, int baseSize, int range, int inertia)
         {
             //线长百分比切片 × 惯性速度（原速度）得到百分比绘图区域 + 实际绘图比例
-            return (double)range * speed / (double)inertia + (double)baseSize;
+            return range * speed / inertia + baseSize;
         }
     }
 }
