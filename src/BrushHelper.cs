@@ -96,14 +96,12 @@ namespace WritingBrush.Yu
             // The tail weight never exceeds the previous weight, because the factor is capped at
             // 1.
             point.SetWeight(this.lastPoint.GetWeight() * Math.Min(this.endRatio / (this.lastDistance * this.lastSpeed), 1.0));
-            MouseSet finalPoint = point;
             int index = 0;
             // Pushing the same point historyCount times fills the whole smoothing window, so the
             // average lands exactly on the tail point.
-            int count = this.historyCount;
-            while (index < count)
+            while (index < this.historyCount)
             {
-                this.trajectory.Add(finalPoint);
+                this.trajectory.Add(point);
                 index++;
             }
             this.StartDraw(true);
@@ -112,21 +110,19 @@ namespace WritingBrush.Yu
         //取队列中距离当前坐标指定历史历史偏移量的坐标点
         public MouseSet GetSmoothedPoint()
         {
-            MouseSet point = new MouseSet();
-            point.SetMousePosX(0);
-            point.SetMousePosY(0);
-            point.SetWeight(0.0);
-            point.SetMouseDownToCurrentTime(0.0);
             // Sums and averages are built in this fresh object, so points in the trajectory are
             // never modified.
-            MouseSet average = point;
+            MouseSet average = new MouseSet();
+            average.SetMousePosX(0);
+            average.SetMousePosY(0);
+            average.SetWeight(0.0);
+            average.SetMouseDownToCurrentTime(0.0);
             // With fewer points than the window, only those present are averaged; an empty
             // trajectory yields null.
             int count = Math.Min(this.historyCount, this.trajectory.Count);
-            MouseSet result;
             if (count == 0)
             {
-                result = null;    //返回空
+                return null;    //返回空
             }
             else
             {
@@ -143,9 +139,8 @@ namespace WritingBrush.Yu
                 average.SetMousePosY(average.GetMousePosY() / count);
                 average.SetMouseDownToCurrentTime(average.MouseDownToCurrentTime() / count);
                 average.SetWeight(average.GetWeight() / count);
-                result = average;
+                return average;
             }
-            return result;
         }
 
         //计算两点距离 勾股定理
