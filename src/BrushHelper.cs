@@ -221,7 +221,7 @@ namespace WritingBrush.Yu
             // infinite and only one iteration runs.
             while (progress < 1.0)
             {
-                //num2参数过大不稳定，取了一个线段长度与缺陷数据的最小时的一个差值大小计算当前绘制区域大小
+                //size参数过大不稳定，取了一个线段长度与缺陷数据的最小时的一个差值大小计算当前绘制区域大小
                 double currentSize = Math.Min(this.lastSize + sizeDelta * progress, this.brushSet.PenSize());
                 //通过百分比两个点决定插值的横纵坐标进行插页操作
                 MouseSet point = this.Interpolate(from, to, progress);
